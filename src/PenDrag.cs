@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class PenDrag : MonoBehaviour,IPointerDownHandler
+{
+
+    public GameManager gameManager;
+    
+    public void OnPointerDown(PointerEventData eventData)
+    {
+       gameManager.UsePenDrag();
+    }
+}

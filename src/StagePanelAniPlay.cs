@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
+/// Holds per-zone image sets; Start and Update do nothing.
+/// </summary>
+public class StagePanelAniPlay : MonoBehaviour
+{
+	public Image[] jungleMainImageSet;
+	public Image[] islandMainImageSet;
+	public Image[] southpoleMainImageSet;
+
+
+
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}
