@@ -363,14 +363,13 @@ public class LineSetting : MonoBehaviour
         for(int i = 0; i <= height; i++)
         {
             GameObject copyLine = Instantiate(line);
-            // Horizontal rows are spaced with lineInterX, which equals lineInterY only on square
-            // maps.
-            copyLine.transform.position = new Vector3(mapSize / 2, (i * lineInterX), -2f) + gameParent.transform.position;
+            // Horizontal rows are spaced by the row height, lineInterY.
+            copyLine.transform.position = new Vector3(mapSize / 2, (i * lineInterY), -2f) + gameParent.transform.position;
             copyLine.transform.localScale = new Vector3(mapSize * 100, fixLineSize, 0);
 
             // Edge lines are black, drawn twice as thick and 0.02 closer to the camera so they
             // cover the other lines; every fifth line uses midLineColor at 0.01.
-            if (i == 0 || i == width)
+            if (i == 0 || i == height)
             {
                 copyLine.GetComponent<SpriteRenderer>().color = Color.black;
                 copyLine.transform.localScale += new Vector3(0, fixLineSize, 0);
@@ -395,7 +394,7 @@ public class LineSetting : MonoBehaviour
         for (int i = 0; i <= width; i++)
         {
             GameObject copyLine = Instantiate(line);
-            copyLine.transform.position = new Vector3((i * lineInterY), mapSize / 2, -2f) + gameParent.transform.position;
+            copyLine.transform.position = new Vector3((i * lineInterX), mapSize / 2, -2f) + gameParent.transform.position;
             copyLine.transform.localScale = new Vector3(fixLineSize, mapSize * 100, 0);
 
             if (i == 0 || i == width)

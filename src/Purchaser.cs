@@ -16,6 +16,10 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
     public const string productId4 = "test_item";
     public const string productId5 = "noads";
 
+    public GameObject[] coinEventAniSet;                // InAppEventAni of the 40, 120 and 350 coin packs
+    int[] coinNumSet = { 40, 120, 350 };
+    int coinEventNum;
+
     void Start()
     {
         // 최초 1회 실행
@@ -193,16 +197,22 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
         {
             case productId1:
             {
+                coinEventNum = 0;
+                GetCoinEvent();
                 break;
             }
 
             case productId2:
             {
+                coinEventNum = 1;
+                GetCoinEvent();
                 break;
             }
 
             case productId3:
             {
+                coinEventNum = 2;
+                GetCoinEvent();
                 break;
             }
             
@@ -237,10 +247,15 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
     public void GetInAppItemEventStart()
     {
+        GameObject eventObj = Instantiate(coinEventAniSet[coinEventNum]);
+        eventObj.transform.SetParent(DataBase.GetInstance.coinView.transform.parent, false);
     }
 
     public void GetCoinEvent()
     {
+        PlayerPrefs.SetInt("Coin", PlayerPrefs.GetInt("Coin") + coinNumSet[coinEventNum]);
+        PlayerPrefs.Save();
+        GetInAppItemEventStart();
     }
 
     private void GetCoinEventAni()

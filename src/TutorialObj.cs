@@ -46,7 +46,7 @@ public class TutorialObj : MonoBehaviour {
         yield return null;
         gameObject.transform.position = Camera.main.WorldToScreenPoint(gamePanel.transform.position);
 
-        if (gameManager.controllerType != controllerType.keyboard) gameObject.SetActive(false);
+        if (gameManager.controllerType != GameManager.CONTROLLERTYPE.TOUCH) gameObject.SetActive(false);
 
         if(tutorialNum == 0) {
             if(gameBoard.transform.localScale.x > 1.05f) {

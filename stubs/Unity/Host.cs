@@ -102,14 +102,20 @@ namespace UnityEngine
             DG.Tweening.DOTween.Tick(DeltaTime);
             foreach (Coroutine c in coroutines.ToArray()) c.EndOfFrame();
             coroutines.RemoveAll(c => c.done);
+            FlushDestroyed();
+            SceneManagement.SceneManager.EndOfFrame();
+            FlushDestroyed();
+            Input.EndFrame();
+        }
+
+        internal static void FlushDestroyed()
+        {
             while (destroyQueue.Count > 0)
             {
                 Object o = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
                 DestroyNow(o);
             }
-            SceneManagement.SceneManager.EndOfFrame();
-            Input.EndFrame();
         }
 
         static void Try(Action a)
