@@ -76,9 +76,9 @@ static partial class Scenes
         Btn("YHintButton", uiObj.transform, -590, 130, lines, "YTextSetPosChangeStart", w: 60);
 
         // The fill, cross and pad-drag buttons, anchored at three quarters of the width.
-        GameObject btnAnchor = Ui("BtnSetAnchor", uiObj.transform, 320, 0, 1, 1, false);
-        GameObject btnSet = Ui("SelectBtnSet", btnAnchor.transform, 850, -100, 120, 300, false);
+        GameObject btnSet = Ui("SelectBtnSet", uiObj.transform, 850, -100, 120, 300, false);
         ui.selectBtnSet = ui.btnSetPos = R(btnSet);
+        R(btnSet).anchorMin = R(btnSet).anchorMax = new Vector2(0.75f, 0.5f);
         PadTouch Touch(string name, Transform p, float x, float y, bool fill)
         {
             var t = Ui(name, p, x, y, 100, 60, true, true).AddComponent<PadTouch>();
@@ -93,9 +93,9 @@ static partial class Scenes
         ui.padDragObj = drag.image; ui.dragBtn = R(drag);
 
         // The direction pad, anchored at the left edge.
-        GameObject padAnchor = Ui("PadAnchor", uiObj.transform, -640, 0, 1, 1, false);
-        GameObject padSet = Ui("PadControllerSet", padAnchor.transform, 145, -800, 300, 300, false);
+        GameObject padSet = Ui("PadControllerSet", uiObj.transform, 145, -800, 300, 300, false);
         ui.padControllerSet = R(padSet);
+        R(padSet).anchorMin = R(padSet).anchorMax = new Vector2(0, 0.5f);
         GameObject noTouch = Ui("NoTouchZone", padSet.transform, 0, 0, 300, 300, true, true);
         noTouch.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         ui.noTouchZone = R(noTouch);
@@ -123,14 +123,14 @@ static partial class Scenes
         penMove.gameManager = gm; penMove.penObj = pen;
         penMove.minPos = World("PenMin", board.transform, -0.5f, -0.5f).transform;
         penMove.maxPos = World("PenMax", board.transform, 0.5f, 0.5f).transform;
-        gm.penPoint = Ui("PenTip", pen.transform, -40, 40, 4, 4, false).transform;
+        gm.penPoint = pen.transform;
         var penDraw = Ui("PenDrawButton", penSet.transform, 500, -250, 120, 80, true, true).AddComponent<PenDrag>();
         penDraw.gameManager = gm;
         Touch("PenFillButton", penSet.transform, 500, -60, true);
         Touch("PenCrossButton", penSet.transform, 500, -140, false);
 
-        GameObject lifeAnchor = Ui("LifeAnchor", uiObj.transform, 640, -360, 1, 1, false);
-        GameObject life = Ui("LifePanel", lifeAnchor.transform, -57, -200, 100, 60, false);
+        GameObject life = Ui("LifePanel", uiObj.transform, -57, -200, 100, 60, false);
+        R(life).anchorMin = R(life).anchorMax = new Vector2(1, 0);
         ui.lifePanel = R(life); ui.LifePanelObj = life;
         ui.lifeImg = Img("LifeHeart", life.transform, -20, 0, 50, 50);
         ui.lifeNumImg = Img("LifeNum", life.transform, 25, 0, 30, 40);

@@ -124,19 +124,23 @@ static partial class Scenes
 
         GameObject view = Ui("StageScroll", panel.transform, 0, 0, 900, 480, false);
         var scroll = view.AddComponent<ScrollRect>();
-        GameObject pages = Ui("StagePages", view.transform, -450, 0, 0, 0, false);
+        GameObject pages = Ui("StagePages", view.transform, 0, 0, 0, 0, false);
         R(pages).anchorMin = Vector2.zero; R(pages).anchorMax = Vector2.one; R(pages).pivot = new Vector2(0, 0.5f);
         scroll.content = R(pages);
         GameObject normal = Ui("NormalStages", pages.transform, 0, 0, 900, 480, false);
         GameObject bigPage = Ui("BigMapStage", pages.transform, 900, 0, 900, 480, false);
-        R(normal).pivot = R(bigPage).pivot = new Vector2(0, 0.5f);
+        foreach (RectTransform page in new[] { R(normal), R(bigPage) })
+        {
+            page.pivot = new Vector2(0, 0.5f);
+            page.anchorMin = page.anchorMax = new Vector2(0, 0.5f);
+        }
         list.normalStageObj = normal.transform;
         list.bigmapStageObj = bigPage.transform;
 
         list.stageBtnSet = new StageBtn[10];
         for (int i = 0; i < 10; i++)
         {
-            Button b = Btn("Stage" + (i + 1), normal.transform, 90 + (i % 5) * 180, i < 5 ? 110 : -110, null, null, w: 150, h: 150);
+            Button b = Btn("Stage" + (i + 1), normal.transform, -360 + (i % 5) * 180, i < 5 ? 110 : -110, null, null, w: 150, h: 150);
             var stage = b.gameObject.AddComponent<StageBtn>();
             b.onClick.AddPersistentListener(stage, "OnClick");
             stage.listManager = list;
@@ -156,7 +160,7 @@ static partial class Scenes
         stageUnlock.stageBtn = list.stageBtnSet[9];
         stageUnlock.key = "StageSlot10";
 
-        GameObject big = Ui("BigMap", bigPage.transform, 450, 0, 900, 480, false);
+        GameObject big = Ui("BigMap", bigPage.transform, 0, 0, 900, 480, false);
         var bigMap = big.AddComponent<BigMapStageSetting>();
         bigMap.listManager = list;
         list.bigMapStageSetting = bigMap;
@@ -187,7 +191,7 @@ static partial class Scenes
             u.num = Sprites("num", 6);
         }
 
-        var mode = Img("ModeChangeButton", normal.transform, 880, 0, 60, 60).gameObject.AddComponent<StageModeChangeBtn>();
+        var mode = Img("ModeChangeButton", normal.transform, 430, 0, 60, 60).gameObject.AddComponent<StageModeChangeBtn>();
         mode.maxPos = -40; mode.minPos = -57;
         GameObject pagination = Ui("Pagination", panel.transform, 0, -270, 100, 30, false);
         for (int i = 0; i < 2; i++) Ui("PageToggle" + (i + 1), pagination.transform, -20 + 40 * i, 0, 20, 20).AddComponent<Toggle>();
@@ -197,7 +201,7 @@ static partial class Scenes
         pager.PrevButton = Btn("PrevPage", panel.transform, -470, 0, null, null, w: 50, active: false).gameObject;
         var ani = panel.AddComponent<StagePanelAniPlay>();
         ani.jungleMainImageSet = ani.islandMainImageSet = ani.southpoleMainImageSet = new Image[0];
-        list.stageFingerObj = Img("StageFinger", normal.transform, 90, 60, active: false).gameObject;
+        list.stageFingerObj = Img("StageFinger", normal.transform, -360, 60, active: false).gameObject;
     }
 
     static void TipPanel(Transform canvas)

@@ -117,7 +117,19 @@ static class Program
         if (b == null) Console.WriteLine($"{name} is not a button");
         else if (!go.activeInHierarchy || go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0) Console.WriteLine($"{name} is not shown");
         else if (!b.isActiveAndEnabled || !b.interactable) Console.WriteLine($"{name} does not respond");
+        else if (Cover(go) is GameObject cover && cover != go) Console.WriteLine($"{name} is covered by {cover.name}");
         else b.OnPointerClick(new PointerEventData(EventSystem.current) { position = ScreenPos(go) });
+    }
+
+    // What a tap at the middle of go would reach first: the topmost UI object there that takes taps.
+    static GameObject Cover(GameObject go)
+    {
+        var hits = new System.Collections.Generic.List<RaycastResult>();
+        EventSystem.current?.RaycastAll(new PointerEventData(EventSystem.current) { position = ScreenPos(go) }, hits);
+        if (hits.Count == 0) return null;
+        for (Transform t = hits[0].gameObject.transform; t != null; t = t.parent)
+            if (t.GetComponent<IPointerClickHandler>() != null || t.gameObject == go) return t.gameObject;
+        return hits[0].gameObject;
     }
 
     static void Pointer(string kind, string name)

@@ -56,7 +56,8 @@ namespace UnityEngine
             {
                 var sr = (RectTransform)st;
                 var dr = (RectTransform)dt;
-                dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta;
+                dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta; dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax;
+                dt.localPosition = st.localPosition;
             }
             foreach (Component c in src.components)
             {

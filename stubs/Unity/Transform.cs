@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Transform and RectTransform. World position and
 // scale follow the parent chain (rotation is only stored); a RectTransform's anchoredPosition is
-// its local x/y, and its rect follows sizeDelta, pivot and stretched anchors.
+// its local x/y from its anchor point in the parent (the centre by default), and its rect follows
+// sizeDelta, pivot and stretched anchors.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -72,15 +73,36 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        Vector2 minAnchor = new Vector2(0.5f, 0.5f);
+        Vector2 maxAnchor = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
 
+        // Changing an anchor keeps anchoredPosition, so the object moves with its anchor.
+        public Vector2 anchorMin { get => minAnchor; set { Vector2 a = anchoredPosition; minAnchor = value; anchoredPosition = a; } }
+        public Vector2 anchorMax { get => maxAnchor; set { Vector2 a = anchoredPosition; maxAnchor = value; anchoredPosition = a; } }
+
+        // The point of the parent's rect that anchoredPosition is measured from: the centre for
+        // the default anchors, a corner or an edge for others.
+        Vector2 AnchorReference
+        {
+            get
+            {
+                if (!(parent is RectTransform p)) return Vector2.zero;
+                Rect r = p.rect;
+                return new Vector2(r.xMin + r.width * (minAnchor.x + (maxAnchor.x - minAnchor.x) * pivot.x),
+                    r.yMin + r.height * (minAnchor.y + (maxAnchor.y - minAnchor.y) * pivot.y));
+            }
+        }
+
         public Vector2 anchoredPosition
         {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+            get => (Vector2)localPosition - AnchorReference;
+            set
+            {
+                Vector2 a = AnchorReference;
+                localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z);
+            }
         }
 
         public Rect rect
@@ -88,8 +110,8 @@ namespace UnityEngine
             get
             {
                 Vector2 parentSize = parent is RectTransform p ? p.rect.size : Vector2.zero;
-                float w = sizeDelta.x + parentSize.x * (anchorMax.x - anchorMin.x);
-                float h = sizeDelta.y + parentSize.y * (anchorMax.y - anchorMin.y);
+                float w = sizeDelta.x + parentSize.x * (maxAnchor.x - minAnchor.x);
+                float h = sizeDelta.y + parentSize.y * (maxAnchor.y - minAnchor.y);
                 return new Rect(-pivot.x * w, -pivot.y * h, w, h);
             }
         }
