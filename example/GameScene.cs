@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Build;
 
-static partial class Scenes
+public static partial class Scenes
 {
     static GameObject HintPrefab(string name)
     {

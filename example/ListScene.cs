@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using static Build;
 
-static partial class Scenes
+public static partial class Scenes
 {
     static void BuildList()
     {

@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     const string Help = "commands: wait S | click NAME | down|up|enter|exit NAME | press X Y | move X Y | release | " +
         "touch2 [X Y|up] | scroll D | key escape | show NAME | tree [NAME] | prefs | scene | quit";
@@ -49,24 +49,32 @@ static class Program
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || w[0].StartsWith("#")) continue;
-            try { Run(w); }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine(Help); }
+            string output = Run(line);
+            if (output.Length > 0) Console.WriteLine(output);
         }
         return 0;
     }
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static void Run(string[] w)
+    // Runs one command line and returns what it prints (the stand-ins' events go to Host.Output).
+    public static string Run(string line)
+    {
+        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#")) return "";
+        try { return Run(w); }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { return Help; }
+    }
+
+    static string Run(string[] w)
     {
         string arg = string.Join(" ", w.Skip(1));
+        string output = "";
         switch (w[0])
         {
-            case "wait": Host.Run(F(w[1])); return;
-            case "click": Click(arg); break;
-            case "down": case "up": case "enter": case "exit": Pointer(w[0], arg); break;
+            case "wait": Host.Run(F(w[1])); return "";
+            case "click": output = Click(arg); break;
+            case "down": case "up": case "enter": case "exit": output = Pointer(w[0], arg); break;
             case "press": Input.Press(F(w[1]), F(w[2])); break;
             case "move": Glide(F(w[1]), F(w[2])); break;
             case "release": Input.Release(); Host.Frame(); break;
@@ -78,14 +86,15 @@ static class Program
                 break;
             case "scroll": Input.Scroll(F(w[1])); break;
             case "key": Input.PressEscape(); break;
-            case "show": Show(arg); return;
-            case "tree": Tree(arg); return;
-            case "prefs": foreach (var kv in PlayerPrefs.All()) Console.WriteLine($"{kv.Key} = {kv.Value}"); return;
-            case "scene": Console.WriteLine(SceneManager.GetActiveScene().name); return;
-            case "quit": Host.QuitRequested = true; return;
-            default: Console.WriteLine(Help); return;
+            case "show": return Find(arg, out string missing) is GameObject shown ? Describe(shown) : missing;
+            case "tree": return Tree(arg);
+            case "prefs": return string.Join("\n", PlayerPrefs.All().Select(kv => $"{kv.Key} = {kv.Value}"));
+            case "scene": return SceneManager.GetActiveScene().name;
+            case "quit": Host.QuitRequested = true; return "";
+            default: return Help;
         }
         Host.Frame();
+        return output;
     }
 
     // A finger sweeps to (x, y) over a few frames, at most 30 pixels a frame, as a real one would.
@@ -102,23 +111,24 @@ static class Program
         Input.Move(x, y);
     }
 
-    static GameObject Find(string name)
+    static GameObject Find(string name, out string missing)
     {
         GameObject go = Host.Find(name);
-        if (go == null) Console.WriteLine($"no object {name}");
+        missing = go == null ? $"no object {name}" : "";
         return go;
     }
 
-    static void Click(string name)
+    static string Click(string name)
     {
-        GameObject go = Find(name);
-        if (go == null) return;
+        GameObject go = Find(name, out string missing);
+        if (go == null) return missing;
         Button b = go.GetComponent<Button>();
-        if (b == null) Console.WriteLine($"{name} is not a button");
-        else if (!go.activeInHierarchy || go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0) Console.WriteLine($"{name} is not shown");
-        else if (!b.isActiveAndEnabled || !b.interactable) Console.WriteLine($"{name} does not respond");
-        else if (Cover(go) is GameObject cover && cover != go) Console.WriteLine($"{name} is covered by {cover.name}");
-        else b.OnPointerClick(new PointerEventData(EventSystem.current) { position = ScreenPos(go) });
+        if (b == null) return $"{name} is not a button";
+        if (!go.activeInHierarchy || go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0) return $"{name} is not shown";
+        if (!b.isActiveAndEnabled || !b.interactable) return $"{name} does not respond";
+        if (Cover(go) is GameObject cover && cover != go) return $"{name} is covered by {cover.name}";
+        b.OnPointerClick(new PointerEventData(EventSystem.current) { position = ScreenPos(go) });
+        return "";
     }
 
     // What a tap at the middle of go would reach first: the topmost UI object there that takes taps.
@@ -132,10 +142,10 @@ static class Program
         return hits[0].gameObject;
     }
 
-    static void Pointer(string kind, string name)
+    static string Pointer(string kind, string name)
     {
-        GameObject go = Find(name);
-        if (go == null) return;
+        GameObject go = Find(name, out string missing);
+        if (go == null) return missing;
         var data = new PointerEventData(EventSystem.current) { position = ScreenPos(go) };
         foreach (Component c in go.GetComponents<Component>())
         {
@@ -148,16 +158,17 @@ static class Program
             }
             catch (Exception e) { Host.Error(e); }
         }
+        return "";
     }
 
     // Where the object is on the screen: UI objects live in screen space, the rest goes through the camera.
-    static Vector2 ScreenPos(GameObject go)
+    public static Vector2 ScreenPos(GameObject go)
     {
         if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
         return Camera.main.WorldToScreenPoint(go.transform.position);
     }
 
-    static string Describe(GameObject go)
+    public static string Describe(GameObject go)
     {
         string s = go.name + (go.activeInHierarchy ? "" : " (hidden)");
         Text text = go.GetComponent<Text>();
@@ -182,23 +193,19 @@ static class Program
         return s + $" at ({p.x:0}, {p.y:0})";
     }
 
-    static void Show(string name)
+    static string Tree(string name)
     {
-        GameObject go = Find(name);
-        if (go != null) Console.WriteLine(Describe(go));
+        if (name.Length > 0 && Host.Find(name) == null) return $"no object {name}";
+        var roots = name.Length == 0 ? Host.HierarchyOrder().Where(g => g.transform.parent == null).ToList() : new() { Host.Find(name) };
+        var lines = new System.Collections.Generic.List<string>();
+        foreach (GameObject root in roots) Tree(root.transform, 0, lines);
+        return string.Join("\n", lines);
     }
 
-    static void Tree(string name)
-    {
-        var roots = string.IsNullOrEmpty(name) ? Host.HierarchyOrder().Where(g => g.transform.parent == null).ToList()
-            : new[] { Find(name) }.Where(g => g != null).ToList();
-        foreach (GameObject root in roots) Tree(root.transform, 0);
-    }
-
-    static void Tree(Transform t, int depth)
+    static void Tree(Transform t, int depth, System.Collections.Generic.List<string> lines)
     {
         if (!t.gameObject.activeSelf) return;
-        Console.WriteLine(new string(' ', depth * 2) + Describe(t.gameObject));
-        for (int i = 0; i < t.childCount; i++) Tree(t.GetChild(i), depth + 1);
+        lines.Add(new string(' ', depth * 2) + Describe(t.gameObject));
+        for (int i = 0; i < t.childCount; i++) Tree(t.GetChild(i), depth + 1, lines);
     }
 }
