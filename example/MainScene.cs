@@ -200,7 +200,9 @@ public static partial class Scenes
         Btn("SkipIntro", introObj.transform, 560, -300, intro, "SkipIntroBtn");
         title.introObj = introObj;
 
-        RectTransform finish = R(Img("ExitNotice", canvas, 0, 400, 500, 60));
+        // The exit notice hangs from the top edge: MainManager slides it to y -50 and back to 50.
+        RectTransform finish = R(Img("ExitNotice", canvas, 0, 50, 500, 60));
+        finish.anchorMin = finish.anchorMax = new Vector2(0.5f, 1);
         Label("ExitNoticeText", finish, 0, 0, "Press back again to quit", 500);
         main.finishObj = finish.gameObject;
         main.fadeOutObj = Img("FadeOut", canvas, 0, 0, 1280, 720);
