@@ -177,7 +177,8 @@ public static partial class Scenes
         bigMap.widthLineSet = Rects("BigMapLineH", bigMap.bigMapObj.transform, 3, 0, 0, -100);
         bigMap.questionMarkObj = Prefab(Img("QuestionMark", null, 0, 0, 60, 60).gameObject);
         bigMap.saveMarkObj = Prefab(Img("BigMapSaveMark", null, 20, 20, 40, 40).gameObject);
-        Button unlockBig = Btn("BigMapUnlock", big.transform, 0, 0, null, null, w: 400, h: 400);
+        // Paying plays its opening at the board's middle, then it fades away.
+        Button unlockBig = Btn("BigMapUnlock", big.transform, 330, -170, null, null, w: 120, h: 120);
         var bigUnlock = unlockBig.gameObject.AddComponent<UnLockBtn>();
         unlockBig.onClick.AddPersistentListener(bigUnlock, "OnClick");
         bigUnlock.bigMapObj = true;
