@@ -94,10 +94,12 @@ public class BoardTests : GameTest
     public void InGameOptionsToggle()
     {
         StartStage("S1_1");
+        Assert.True(Shown("ZoomTutorial"));
         Click("OptionButton"); Wait(0.5f);
         Click("ControlPadButton"); Wait(1);
         Assert.Equal(1, PlayerPrefs.GetInt("ControlMode"));
         Assert.Equal("controlPadOnSpr", SpriteOf("ControlPadButton"));
+        Assert.False(Shown("ZoomTutorial"));
         for (int s = 0; s < 3; s++)
         {
             Click("PadSpeed" + s);
@@ -323,6 +325,20 @@ public class BoardTests : GameTest
         Assert.Equal(-0.5f, Find("Main Camera").transform.position.x, 3);
         Option("UIChangeButton");
         Assert.Equal((0.75f, 0f), (Get<RectTransform>("SelectBtnSet").anchorMin.x, Get<RectTransform>("PadControllerSet").anchorMin.x));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact] // The grid has a line per row and column edge, spaced by row height and column width, also when the board is not square.
+    public void GridLinesFollowRowsAndColumns()
+    {
+        StartStage("S2_10");
+        Assert.Equal((10, 5), (Board.width, Board.height));
+        Transform parent = Board.lineSetting.gameParent.transform;
+        var lines = Find("GameBoard").GetComponentsInChildren<SpriteRenderer>().Where(r => r.sprite.name == "Line").Select(r => r.transform).ToList();
+        var rows = lines.Where(t => t.lossyScale.x > t.lossyScale.y).Select(t => (t.position - parent.position).y).OrderBy(y => y);
+        var columns = lines.Where(t => t.lossyScale.x < t.lossyScale.y).Select(t => (t.position - parent.position).x).OrderBy(x => x);
+        Assert.Equal(new[] { 0f, 1, 2, 3, 4, 5 }, rows.Select(y => Mathf.Round(y * 100) / 100));
+        Assert.Equal(Enumerable.Range(0, 11).Select(i => i * 0.5f), columns.Select(x => Mathf.Round(x * 100) / 100));
         Assert.Empty(Host.Errors);
     }
 

@@ -11,7 +11,7 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, InSine, OutSine, InQuad, OutQuad, InBack, OutBack }
+    public enum Ease { Linear, OutSine, OutQuad, InBack, OutBack }
     public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
@@ -63,9 +63,7 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
                 case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InQuad: return t * t;
                 case Ease.InBack: return t * t * ((s + 1) * t - s);
                 case Ease.OutBack: t -= 1; return t * t * ((s + 1) * t + s) + 1;
                 default: return -t * (t - 2);

@@ -86,12 +86,7 @@ namespace UnityEngine
         public static Sprite Blank(string name) => new Sprite { name = name, rect = new Rect(0, 0, 100, 100) };
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class SpriteRenderer : Renderer
+    public class SpriteRenderer : Component
     {
         public Sprite sprite;
         public Color color = Color.white;
@@ -101,7 +96,6 @@ namespace UnityEngine
     {
         public string text = "";
         public int fontSize;
-        public Color color = Color.white;
     }
 
     public class AudioClip : Object

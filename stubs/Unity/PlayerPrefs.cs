@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's PlayerPrefs: ints, floats and strings kept in a plain text
+// Stand-in for the Unity engine's PlayerPrefs: ints and strings kept in a plain text
 // file (Host.PrefsPath, one "type key value" line each), written on every change so a later run
 // sees this run's progress.
 using System.Collections.Generic;
@@ -21,12 +21,7 @@ namespace UnityEngine
                 string[] p = line.Split('\t');
                 if (p.Length < 3) continue;
                 string value = string.Join("\t", p.Skip(2));
-                values[p[1]] = p[0] switch
-                {
-                    "int" => int.Parse(value, CultureInfo.InvariantCulture),
-                    "float" => float.Parse(value, CultureInfo.InvariantCulture),
-                    _ => (object)value.Replace("\\n", "\n"),
-                };
+                values[p[1]] = p[0] == "int" ? int.Parse(value, CultureInfo.InvariantCulture) : (object)value.Replace("\\n", "\n");
             }
         }
 
@@ -35,8 +30,7 @@ namespace UnityEngine
             string dir = Path.GetDirectoryName(Path.GetFullPath(Host.PrefsPath));
             Directory.CreateDirectory(dir);
             File.WriteAllLines(Host.PrefsPath, values.OrderBy(v => v.Key, System.StringComparer.Ordinal).Select(v =>
-                (v.Value is int ? "int" : v.Value is float ? "float" : "string") + "\t" + v.Key + "\t" +
-                (v.Value is float f ? f.ToString(CultureInfo.InvariantCulture) : v.Value.ToString().Replace("\n", "\\n"))));
+                (v.Value is int ? "int" : "string") + "\t" + v.Key + "\t" + v.Value.ToString().Replace("\n", "\\n")));
         }
 
         static void Set(string key, object value)
@@ -47,10 +41,8 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
         public static void DeleteKey(string key)

@@ -8,13 +8,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor, WindowsPlayer, OSXPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { WindowsEditor, OSXPlayer, IPhonePlayer, Android }
     public enum SystemLanguage { English, French, German, Japanese, Korean, Russian, Spanish }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum KeyCode { None, Escape }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum KeyCode { Escape }
+    public enum TextureWrapMode { Clamp }
+    public enum FilterMode { Point }
 
     public static class Time
     {
@@ -58,15 +57,12 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public static class Input
     {
-        class Finger { public int id; public Vector2 pos, prev; public bool began, ended; }
+        class Finger { public int id; public Vector2 pos; public bool began, ended; }
 
         static readonly List<Finger> fingers = new List<Finger>();
         static readonly List<Action> queued = new List<Action>();
@@ -89,9 +85,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index)
         {
             if (!TouchPlatform || index >= fingers.Count) throw new ArgumentException("Index out of bounds.");
-            Finger f = fingers[index];
-            TouchPhase phase = f.ended ? TouchPhase.Ended : f.began ? TouchPhase.Began : f.pos != f.prev ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = f.id, position = f.pos, deltaPosition = f.began ? Vector2.zero : f.pos - f.prev, phase = phase };
+            return new Touch { position = fingers[index].pos };
         }
 
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && escape;
@@ -102,7 +96,7 @@ namespace UnityEngine
         public static void Press(float x, float y, int finger = 0) => queued.Add(() =>
         {
             fingers.RemoveAll(f => f.id == finger);
-            fingers.Add(new Finger { id = finger, pos = new Vector2(x, y), prev = new Vector2(x, y), began = true });
+            fingers.Add(new Finger { id = finger, pos = new Vector2(x, y), began = true });
             fingers.Sort((a, b) => a.id.CompareTo(b.id));
         });
 
@@ -134,7 +128,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             fingers.RemoveAll(f => f.ended);
-            foreach (Finger f in fingers) { f.began = false; f.prev = f.pos; }
+            foreach (Finger f in fingers) f.began = false;
             escape = false;
             scroll = 0;
         }

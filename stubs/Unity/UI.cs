@@ -20,7 +20,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
         {
@@ -81,7 +80,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : Behaviour
@@ -113,7 +111,6 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public bool horizontal = true;
-        public bool vertical;
         public Scrollbar horizontalScrollbar;
         public Scrollbar verticalScrollbar;
 
