@@ -24,18 +24,18 @@ namespace DG.Tweening
             return t;
         }
 
-        static TweenerCore<float> F(object target, Func<float> get, Action<float> set, float end, float duration, bool snapping)
-        {
-            var t = DOTween.Add(new TweenerCore<float>(target, get, set, end, duration, LerpF, AddF));
-            return t;
-        }
+        static TweenerCore<float> F(object target, Func<float> get, Action<float> set, float end, float duration) =>
+            DOTween.Add(new TweenerCore<float>(target, get, set, end, duration, LerpF, AddF));
 
         static TweenerCore<Color> C(object target, Func<Color> get, Action<Color> set, Color end, float duration) =>
             DOTween.Add(new TweenerCore<Color>(target, get, set, end, duration, LerpC, AddC));
 
         static float Snap(float v, bool snapping) => snapping ? Mathf.Round(v) : v;
 
-        public static int DOKill(this Component target, bool complete = false) => target is null ? 0 : DOTween.Kill(target, complete);
+        public static void DOKill(this Component target)
+        {
+            if (!(target is null)) DOTween.Kill(target);
+        }
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
             V3(t, () => t.localScale, v => t.localScale = v, endValue, duration);
@@ -44,19 +44,19 @@ namespace DG.Tweening
             t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
         public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
-            F(t, () => t.position.x, x => t.position = new Vector3(Snap(x, snapping), t.position.y, t.position.z), endValue, duration, snapping);
+            F(t, () => t.position.x, x => t.position = new Vector3(Snap(x, snapping), t.position.y, t.position.z), endValue, duration);
 
         public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
-            F(t, () => t.position.y, y => t.position = new Vector3(t.position.x, Snap(y, snapping), t.position.z), endValue, duration, snapping);
+            F(t, () => t.position.y, y => t.position = new Vector3(t.position.x, Snap(y, snapping), t.position.z), endValue, duration);
 
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
-            V3(t, () => t.localPosition, v => t.localPosition = v, endValue, duration, snapping);
+            V3(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
-            F(t, () => t.localPosition.x, x => t.localPosition = new Vector3(Snap(x, snapping), t.localPosition.y, t.localPosition.z), endValue, duration, snapping);
+            F(t, () => t.localPosition.x, x => t.localPosition = new Vector3(Snap(x, snapping), t.localPosition.y, t.localPosition.z), endValue, duration);
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
-            F(t, () => t.localPosition.y, y => t.localPosition = new Vector3(t.localPosition.x, Snap(y, snapping), t.localPosition.z), endValue, duration, snapping);
+            F(t, () => t.localPosition.y, y => t.localPosition = new Vector3(t.localPosition.x, Snap(y, snapping), t.localPosition.z), endValue, duration);
 
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration) =>
             V3(t, () => t.eulerAngles, v => t.eulerAngles = v, endValue, duration);
@@ -72,18 +72,18 @@ namespace DG.Tweening
         }
 
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false) =>
-            V3(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration, snapping);
+            V3(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration);
 
         public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false) =>
-            F(t, () => t.anchoredPosition.x, x => t.anchoredPosition = new Vector2(Snap(x, snapping), t.anchoredPosition.y), endValue, duration, snapping);
+            F(t, () => t.anchoredPosition.x, x => t.anchoredPosition = new Vector2(Snap(x, snapping), t.anchoredPosition.y), endValue, duration);
 
         public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false) =>
-            F(t, () => t.anchoredPosition.y, y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Snap(y, snapping)), endValue, duration, snapping);
+            F(t, () => t.anchoredPosition.y, y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Snap(y, snapping)), endValue, duration);
 
         // Moves to endValue in numJumps arcs of jumpPower height.
         public static Tweener DOJumpAnchorPos(this RectTransform t, Vector2 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
-            var tween = V3(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration, snapping);
+            var tween = V3(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration);
             tween.custom = (a, b, k) =>
             {
                 float u = k * numJumps % 1f;
@@ -96,7 +96,7 @@ namespace DG.Tweening
             C(g, () => g.color, c => g.color = c, endValue, duration);
 
         public static Tweener DOFade(this Graphic g, float endValue, float duration) =>
-            F(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), endValue, duration, false);
+            F(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), endValue, duration);
 
         public static Tweener DOColor(this SpriteRenderer r, Color endValue, float duration) =>
             C(r, () => r.color, c => r.color = c, endValue, duration);

@@ -21,7 +21,7 @@ namespace DG.Tweening
         internal int loops = 1, bornFrame = Host.frame;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool relative, started, completed, killed, nested;
+        internal bool relative, started, completed, killed;
         internal TweenCallback onComplete;
 
         internal float FullDuration => delay + (loops < 0 ? float.PositiveInfinity : duration * Math.Max(1, loops));
@@ -81,7 +81,6 @@ namespace DG.Tweening
 
         public Sequence Insert(float atPosition, Tween t)
         {
-            t.nested = true;
             DOTween.active.Remove(t);
             items.Add((atPosition, t));
             duration = Math.Max(duration, atPosition + t.FullDuration);
@@ -117,24 +116,16 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => Add(new Sequence());
 
-        public static int Clear(bool destroy = false)
+        public static void Clear()
         {
-            int n = active.Count;
             foreach (Tween t in active) t.killed = true;
             active.Clear();
-            return n;
         }
 
-        internal static int Kill(object target, bool complete)
+        internal static void Kill(object target)
         {
-            Tween[] found = active.Where(t => !t.killed && ReferenceEquals(t.target, target)).ToArray();
-            foreach (Tween t in found)
-            {
-                if (complete) t.Goto(t.FullDuration);
-                t.killed = true;
-                active.Remove(t);
-            }
-            return found.Length;
+            foreach (Tween t in active.Where(t => ReferenceEquals(t.target, target))) t.killed = true;
+            active.RemoveAll(t => t.killed);
         }
 
         internal static void Tick(float dt)
