@@ -70,7 +70,7 @@ public class GPGSMng : Singleton<GPGSMng> {
 
 	/// <summary>
 	/// The PlayerPrefs keys that make up the player's progress: cleared stages and zones, saved
-	/// boards, unlocked stages, chapter keys and the counters.
+	/// boards, chapter keys and the counters.
 	/// </summary>
 	List<string> ProgressKeys () {
 		List<string> keys = new List<string> { "Coin", "AdOff", "CurChapter", "ClearCount", "FirstStart" };
@@ -81,7 +81,6 @@ public class GPGSMng : Singleton<GPGSMng> {
 		foreach (KeyValuePair<string, DataBase.MapData> map in Singleton<DataBase>.GetInstance.mapData) {
 			keys.Add (map.Key);
 			keys.Add ("Save_" + map.Key);
-			keys.Add (map.Key + "_Unlock");
 			if (map.Value.bigMap) {
 				int zoneNum = map.Value.width * map.Value.height / (map.Value.size * map.Value.size);
 				for (int zone = 1; zone <= zoneNum; zone++) {
