@@ -247,6 +247,7 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
     public void GetInAppItemEventStart()
     {
+        DataBase.GetInstance.coinView.inAppShop.GetComponent<InAppShop>().myObjSetActiveFalse();
         GameObject eventObj = Instantiate(coinEventAniSet[coinEventNum]);
         eventObj.transform.SetParent(DataBase.GetInstance.coinView.transform.parent, false);
     }
