@@ -232,9 +232,13 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void StrokeCell (int x, int y) {
+		StrokeMark (x, y);
+		ClearCheck ();
+	}
+
+	void StrokeMark (int x, int y) {
 		if (strokeOn && !finished && myNote [x, y] == strokeFrom) {
 			ChangeTile (x, y, strokeTo);
-			ClearCheck ();
 		}
 	}
 
@@ -317,6 +321,12 @@ public class GameManager : MonoBehaviour {
 		gameUImanager.SelectNumViewOn (dragList.Count, viewPos);
 	}
 
+	void SelectFromCursor () {
+		startX = curX;
+		startY = curY;
+		SelectLine (curX, curY, CursorScreenPos ());
+	}
+
 	void SelectClear () {
 		foreach (GameObject tile in dragList) {
 			tile.GetComponent<SpriteRenderer> ().color = Color.white;
@@ -334,11 +344,7 @@ public class GameManager : MonoBehaviour {
 		StrokeStart (startX, startY);
 		foreach (GameObject tile in selected) {
 			string[] pos = tile.name.Split ('_');
-			int x = int.Parse (pos [1]);
-			int y = int.Parse (pos [2]);
-			if (strokeOn && !finished && myNote [x, y] == strokeFrom) {
-				ChangeTile (x, y, strokeTo);
-			}
+			StrokeMark (int.Parse (pos [1]), int.Parse (pos [2]));
 		}
 		ClearCheck ();
 	}
@@ -496,9 +502,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		if (padDragOn) {
-			startX = curX;
-			startY = curY;
-			SelectLine (curX, curY, CursorScreenPos ());
+			SelectFromCursor ();
 		} else {
 			SelectApply ();
 		}
@@ -533,9 +537,7 @@ public class GameManager : MonoBehaviour {
 		}
 		penDrawing = !penDrawing;
 		if (penDrawing) {
-			startX = curX;
-			startY = curY;
-			SelectLine (curX, curY, CursorScreenPos ());
+			SelectFromCursor ();
 		} else {
 			SelectApply ();
 			dragList.Add (tiles [curX, curY]);

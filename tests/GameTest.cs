@@ -29,8 +29,14 @@ public abstract class GameTest : IDisposable
         Host.ScreenWidth = 1920; Host.ScreenHeight = 1080;
         Host.Output = null;
         Scenes.Register();
+        Relaunch();
+    }
+
+    // The app is closed and started again: objects, stand-ins and the store go, PlayerPrefs reload
+    // from disk. Unity IAP is initialized once a run, so its controller goes too.
+    protected static void Relaunch()
+    {
         Host.Reset();
-        // Unity IAP is initialized once a run; a fresh test starts a fresh run.
         typeof(Purchaser).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -8,13 +7,6 @@ using Xunit;
 
 public class TitleTests : GameTest
 {
-    // The app is closed and started again: objects, stand-ins and the store go, PlayerPrefs reload from disk.
-    static void Relaunch()
-    {
-        Host.Reset();
-        typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     static void Sweep(int from, int to)
     {
         Vector2 a = Program.ScreenPos(Find("TutorialTile" + from)), b = Program.ScreenPos(Find("TutorialTile" + to));
