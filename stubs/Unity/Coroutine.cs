@@ -20,7 +20,6 @@ namespace UnityEngine
     {
         public bool allowSceneActivation { get; set; } = true;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
         internal string sceneName;
     }
 

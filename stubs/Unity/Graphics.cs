@@ -76,11 +76,10 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
+            new Sprite { rect = rect, name = texture?.name ?? "" };
 
         // A blank sprite standing in for missing art, named as the art would be.
         public static Sprite Blank(string name) => new Sprite { name = name, rect = new Rect(0, 0, 100, 100) };
