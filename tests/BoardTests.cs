@@ -319,12 +319,15 @@ public class BoardTests : GameTest
         Drag(0, 3, 1, 3);
         Assert.Equal("OO...", Row(3));
 
+        // The pad lands where a stage started in pad mode puts it, on the side the UI mode gives.
+        RectTransform pad = Get<RectTransform>("PadControllerSet");
         Option("ControlPadButton");
+        Assert.Equal((0f, 145f, -112f), (pad.anchorMin.x, pad.anchoredPosition.x, pad.anchoredPosition.y));
         Option("UIChangeButton");
-        Assert.Equal((0.25f, 1f), (Get<RectTransform>("SelectBtnSet").anchorMin.x, Get<RectTransform>("PadControllerSet").anchorMin.x));
+        Assert.Equal((0.25f, 1f, -145f), (Get<RectTransform>("SelectBtnSet").anchorMin.x, pad.anchorMin.x, pad.anchoredPosition.x));
         Assert.Equal(-0.5f, Find("Main Camera").transform.position.x, 3);
         Option("UIChangeButton");
-        Assert.Equal((0.75f, 0f), (Get<RectTransform>("SelectBtnSet").anchorMin.x, Get<RectTransform>("PadControllerSet").anchorMin.x));
+        Assert.Equal((0.75f, 0f, 145f), (Get<RectTransform>("SelectBtnSet").anchorMin.x, pad.anchorMin.x, pad.anchoredPosition.x));
         Assert.Empty(Host.Errors);
     }
 

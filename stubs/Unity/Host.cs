@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (the part of the Unity player that runs scripts).
-// It keeps the live objects, sends MonoBehaviour messages, runs coroutines and tweens once a
+// It keeps the live objects, sends MonoBehaviour messages, runs tweens, then coroutines, once a
 // frame with a fixed deltaTime, destroys objects and loads scenes at the end of a frame, and
 // prints what the other stand-ins report. The example program and the tests drive it.
 using System;
@@ -98,8 +98,8 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (!b.destroyed && b.started && b.isActiveAndEnabled) Send(b, "Update");
-            foreach (Coroutine c in coroutines.ToArray()) c.Tick();
             DG.Tweening.DOTween.Tick(DeltaTime);
+            foreach (Coroutine c in coroutines.ToArray()) c.Tick();
             foreach (Coroutine c in coroutines.ToArray()) c.EndOfFrame();
             coroutines.RemoveAll(c => c.done);
             FlushDestroyed();
