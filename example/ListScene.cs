@@ -19,11 +19,24 @@ public static partial class Scenes
         var list = managerObj.AddComponent<ListManager>();
         list.eventSystem = events;
 
-        // The map: a scroll view whose content holds the chapters, with a parallax background.
-        // The content rests at y 640, where ScrollViewSizeSet puts it back when it clamps.
-        GameObject mapView = Ui("MapView", canvas, -640, -640, 1280, 720, false);
-        RectTransform mapBg = R(Img("MapBackground", mapView.transform, 0, 640, 2000, 720));
-        GameObject content = Ui("MapContent", mapView.transform, 0, 640, 1450, 840, false);
+        // The map: a screen-wide scroll view, which takes the drag, whose content holds the chapters,
+        // with a parallax background. The content is stretched over the view, so its sizeDelta
+        // (set by ScrollViewSizeSet) is its scroll range; it rests at y 640, where ScrollViewSizeSet
+        // puts it back when it clamps, so the chapters sit 640 below its middle, placed from its left
+        // edge: chapter 1 shows at the map's start and chapter 30 at its end.
+        GameObject mapView = Ui("MapView", canvas, 0, 0, 0, 0, true, true);
+        mapView.GetComponent<Image>().color = new Color(1, 1, 1, 0);
+        RectTransform mapBg = R(Img("MapBackground", mapView.transform, 0, 0, 2000, 720));
+        GameObject content = Ui("MapContent", mapView.transform, 0, 0, 1450, 840, false);
+        foreach (RectTransform r in new[] { R(mapView), R(content) })
+        {
+            r.anchorMin = Vector2.zero; r.anchorMax = Vector2.one;
+        }
+        R(content).pivot = mapBg.pivot = new Vector2(0, 0.5f);
+        mapBg.anchorMin = mapBg.anchorMax = new Vector2(0, 0.5f);
+        R(mapView).sizeDelta = Vector2.zero;
+        R(content).anchoredPosition = new Vector2(0, 640);
+        mapBg.anchoredPosition = Vector2.zero;
         var scroll = mapView.AddComponent<ScrollRect>();
         scroll.content = R(content);
         var parallax = mapBg.gameObject.AddComponent<ListBgPosSetting>();
@@ -36,7 +49,8 @@ public static partial class Scenes
         sizeSet.animalObjPos = new Transform[30];
         for (int c = 1; c <= 30; c++)
         {
-            GameObject chapter = Ui("Chapter" + c, content.transform, 30 + (c - 1) * 47, c % 2 == 0 ? 100 : -100, 44, 80, true, true);
+            GameObject chapter = Ui("Chapter" + c, content.transform, 40 + (c - 1) * 80, c % 2 == 0 ? -540 : -740, 44, 80, true, true);
+            R(chapter).anchorMin = R(chapter).anchorMax = new Vector2(0, 0.5f);
             chapter.AddComponent<Button>();
             var btn = chapter.AddComponent<GoChapterBtn>();
             btn.listManager = list;

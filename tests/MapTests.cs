@@ -44,6 +44,27 @@ public class MapTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    // The map opens centred on the current chapter, within its ends; a drag follows the finger and stops at them.
+    [Fact]
+    public void MapOpensOnCurrentChapterAndScrollsOnlyBetweenItsEnds()
+    {
+        ReturningPlayer();
+        Prefs(("CurChapter", 15));
+        ToMap();
+        float X(string name) => Program.ScreenPos(Find(name)).x;
+        Assert.Equal(960, X("Chapter15"), 1);
+        Do("press 960 300"); Do("move 860 300");
+        float x = X("Chapter15");
+        Do("move 560 300"); Do("release");
+        Assert.Equal(x - 300, X("Chapter15"), 1);
+
+        Do("press 1800 300"); Do("move 100 300"); Do("release");
+        Assert.Equal(1800, X("Chapter30"), 1);
+        Do("press 100 300"); Do("move 1800 300"); Do("release");
+        Do("press 100 300"); Do("move 1800 300"); Do("release");
+        Assert.Equal(60, X("Chapter1"), 1);
+    }
+
     [Fact]
     public void StagePanelShowsClearedSavedStagesZonesAndSwitchesPages()
     {

@@ -137,8 +137,10 @@ namespace UnityEngine.UI
         public void OnDrag(PointerEventData eventData)
         {
             if (!horizontal || content == null) return;
+            // The finger's travel in the view's units, kept within the scroll range (clamped movement).
             Vector3 p = content.localPosition;
-            content.localPosition = new Vector3(p.x + eventData.delta.x, p.y, p.z);
+            content.localPosition = new Vector3(p.x + eventData.delta.x / View.lossyScale.x, p.y, p.z);
+            if (HiddenLength > 0) horizontalNormalizedPosition = Mathf.Clamp01(horizontalNormalizedPosition);
         }
     }
 }
