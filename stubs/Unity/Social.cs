@@ -1,7 +1,7 @@
 // Stand-in for Unity's social API (UnityEngine.Social, UnityEngine.SocialPlatforms) as the
 // Google Play Games sign-in would answer it: signing in succeeds only when the example program
 // was given a player name (Host.PlayerName), one frame later; achievements and the achievement
-// panel are recorded.
+// panel are recorded for a signed-in player and refused without one.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -45,11 +45,11 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Host.Log($"achievement {achievementID} {progress:0}%");
+            Host.Log(user.authenticated ? $"achievement {achievementID} {progress:0}%" : $"achievement {achievementID} not posted: nobody signed in");
             callback?.Invoke(user.authenticated);
         }
 
-        public static void ShowAchievementsUI() => Host.Log("achievement panel shown");
+        public static void ShowAchievementsUI() => Host.Log(user.authenticated ? "achievement panel shown" : "no achievement panel: nobody signed in");
 
         internal static void Reset() => user = new LocalUser();
     }
