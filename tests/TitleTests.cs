@@ -311,7 +311,7 @@ public class TitleTests : GameTest
     }
 
     [Fact]
-    public void OptionsPersistAndMuteNextSounds()
+    public void OptionsPersistAndMuteMusicAndNextSounds()
     {
         ReturningPlayer();
         Load("Main");
@@ -320,6 +320,7 @@ public class TitleTests : GameTest
         Wait(0.5f);
         Click("BgmButton");
         Click("SoundButton");
+        Assert.True(Heard("music bgm_Main muted"));
         Assert.Equal(1, PlayerPrefs.GetInt("BgmMode"));
         Assert.Equal(0, PlayerPrefs.GetInt("BgmVolume"));
         Assert.Equal(1, PlayerPrefs.GetInt("SoundMode"));

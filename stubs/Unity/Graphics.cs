@@ -105,10 +105,26 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1;
         public bool loop;
+        float level = 1;
+        bool playing;
 
-        public void Play() => Host.Log(clip == null ? "music stops" : volume > 0 ? "music " + clip.name : "music " + clip.name + " (muted)");
+        // A playing track that turns silent or audible again says so.
+        public float volume
+        {
+            get => level;
+            set
+            {
+                if (playing && clip != null && (level > 0) != (value > 0)) Host.Log("music " + clip.name + (value > 0 ? " heard" : " muted"));
+                level = value;
+            }
+        }
+
+        public void Play()
+        {
+            playing = clip != null;
+            Host.Log(clip == null ? "music stops" : volume > 0 ? "music " + clip.name : "music " + clip.name + " (muted)");
+        }
 
         public void PlayOneShot(AudioClip oneShot)
         {
