@@ -126,6 +126,8 @@ public static class Program
         if (b == null) return $"{name} is not a button";
         if (!go.activeInHierarchy || go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0) return $"{name} is not shown";
         if (!b.isActiveAndEnabled || !b.interactable) return $"{name} does not respond";
+        Vector2 at = ScreenPos(go);
+        if (at.x < 0 || at.y < 0 || at.x > Screen.width || at.y > Screen.height) return $"{name} is off the screen";
         if (Cover(go) is GameObject cover && cover != go) return $"{name} is covered by {cover.name}";
         b.OnPointerClick(new PointerEventData(EventSystem.current) { position = ScreenPos(go) });
         return "";

@@ -57,7 +57,7 @@ public abstract class GameTest : IDisposable
     // Runs an example command and returns what it prints.
     protected static string Do(string command) => Program.Run(command);
 
-    // Taps a button; it must be shown, respond and not be covered.
+    // Taps a button; it must be shown, on the screen, respond and not be covered.
     protected static void Click(string name) => Assert.Equal("", Do("click " + name));
 
     protected static GameObject Find(string name) => Host.Find(name) ?? throw new Xunit.Sdk.XunitException("no object " + name);
