@@ -70,7 +70,9 @@ public static partial class Scenes
         StagePanel(canvas, list);
 
         // Chapter clear and ending: siblings, since the clear panel hides itself at its end.
-        GameObject clearObj = Ui("ChapterClear", canvas, 0, 0, 1280, 720, false, false, false);
+        // Both cover the screen and catch the taps meant for the map under them.
+        GameObject clearObj = Ui("ChapterClear", canvas, 0, 0, 1280, 720, true, true, false);
+        clearObj.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         var clearAnimation = clearObj.AddComponent<ClearAnimation>();
         clearAnimation.scrollViewSizeSet = sizeSet;
         clearAnimation.lightImg = Img("ClearLight", clearObj.transform, 0, 0, 600, 600);
@@ -87,7 +89,8 @@ public static partial class Scenes
         clearAnimation.ChapterImgSet = Sprites("ChapterImgSet", 30);
         list.gameClearPanel = clearObj;
 
-        GameObject endingObj = Ui("Ending", canvas, 0, 0, 1280, 720, false, false, false);
+        GameObject endingObj = Ui("Ending", canvas, 0, 0, 1280, 720, true, true, false);
+        endingObj.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         var ending = endingObj.AddComponent<EndingAnimation>();
         ending.scrollViewSizeSet = sizeSet;
         ending.textAniImgSet = Images("EndingText", endingObj.transform, 3, -200, 200, -600);
@@ -188,7 +191,7 @@ public static partial class Scenes
             bigMap.bigMapBtnSet[z] = zone.gameObject;
         }
         bigMap.heightLineSet = Rects("BigMapLineV", bigMap.bigMapObj.transform, 3, -100, 100);
-        bigMap.widthLineSet = Rects("BigMapLineH", bigMap.bigMapObj.transform, 3, 0, 0, -100);
+        bigMap.widthLineSet = Enumerable.Range(0, 3).Select(i => R(Img($"BigMapLineH{i + 1}", bigMap.bigMapObj.transform, 0, 100 - 100 * i))).ToArray();
         bigMap.questionMarkObj = Prefab(Img("QuestionMark", null, 0, 0, 60, 60).gameObject);
         bigMap.saveMarkObj = Prefab(Img("BigMapSaveMark", null, 20, 20, 40, 40).gameObject);
         // Paying plays its opening at the board's middle, then it fades away.
@@ -256,7 +259,7 @@ public static partial class Scenes
         tip.autoFillFadeOutColor = new Color(0.3f, 0.5f, 1f, 0.2f);
         tip.cloudAniSet = Enumerable.Range(1, 2).Select(i =>
         {
-            var cloud = Img("TipCloud" + i, canvas, -700 * i, 300, 300, 120).gameObject.AddComponent<CloudAnimation>();
+            var cloud = Img("TipCloud" + i, canvas, 800 - 700 * i, 300, 300, 120).gameObject.AddComponent<CloudAnimation>();
             cloud.aniStartXpos = 900; cloud.aniEndXPos = -900; cloud.aniSpeed = 30;
             return cloud;
         }).ToArray();

@@ -45,7 +45,10 @@ public static partial class Scenes
         // The back board closes the bar; it lies under the bar so the bar's buttons stay on top.
         GameObject backBoard = Btn("OptionBackBoard", canvas, 0, 0, manager, "OptionBarOff", w: 1280, h: 720, active: false).gameObject;
         backBoard.GetComponent<Image>().color = new Color(0, 0, 0, 0);
-        Image optionBtn = Btn("OptionButton", canvas, 590, 310, manager, "OptionBarOn", w: 80, h: 80).image;
+        // At the top-right corner, where the success layout keeps it (anchored x -50).
+        Image optionBtn = Btn("OptionButton", canvas, 0, 0, manager, "OptionBarOn", w: 80, h: 80).image;
+        R(optionBtn).anchorMin = R(optionBtn).anchorMax = Vector2.one;
+        R(optionBtn).anchoredPosition = new Vector2(-50, -50);
         GameObject bar = Ui("OptionBar", canvas, 0, 250, 1000, 120, false);
         var ani = bar.AddComponent<OptionOnOffAni>();
         RectTransform row1 = R(Ui("OptionRow1", bar.transform, 0, 120, 1000, 60, false));
