@@ -215,7 +215,7 @@ public class BigMapStageSetting : MonoBehaviour
 
             if (bigMapBtnSet[i].transform.childCount != 0)
             {
-                Transform[] childs = bigMapBtnSet[i].GetComponentsInChildren<Transform>();
+                Transform[] childs = bigMapBtnSet[i].GetComponentsInChildren<Transform>(true);
                 // GetComponentsInChildren includes the button's own transform at index 0, so the
                 // loop starts at 1 to keep the button itself.
                 for (int j = 1; j < childs.Length; j++)

@@ -97,6 +97,21 @@ public class MapTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    // The closed panel is inactive when the next chapter's big map is set: the marks shown before still go.
+    [Fact]
+    public void BigMapOfAnotherChapterKeepsNoMarksOfTheOneBefore()
+    {
+        ReturningPlayer();
+        Prefs(("B1_1", 1), ("Save_B1_2", 1), ("2_Ch", 1), ("B2_2", 1));
+        ToMap();
+        OpenChapter(1);
+        Assert.Equal(2, Find("Zone2").transform.childCount);
+        Click("BackButton");
+        Wait(1);
+        OpenChapter(2);
+        Assert.Equal((0, 1), (Find("Zone2").transform.childCount, Find("Zone3").transform.childCount));
+    }
+
     [Fact]
     public void StageUnlockSpendsACoinAndStartsTheStageOrOpensTheShop()
     {
