@@ -201,12 +201,18 @@ public class GPGSMng : Singleton<GPGSMng> {
 		bannerView.Hide ();
 	}
 
+	/// <summary>
+	/// Shows an interstitial, unless ads were bought off; the seconds and clears counted towards
+	/// the next one start again from 0.
+	/// </summary>
 	public void ShowInterstitialAd () {
 		AdmobInit ();
 		if (PlayerPrefs.GetInt ("AdOff") == 1 || !interstitialAd.IsLoaded ()) {
 			return;
 		}
 		interstitialAd.Show ();
+		Singleton<DataBase>.GetInstance.adTimeCount = 0;
+		Singleton<DataBase>.GetInstance.adClearCount = 0;
 		interstitialAd = new InterstitialAd (interstitialAdUnitId);
 		interstitialAd.LoadAd (new AdRequest.Builder ().Build ());
 	}

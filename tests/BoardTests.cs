@@ -375,6 +375,17 @@ public class BoardTests : GameTest
             Assert.True(Get<Button>("SuccessListButton").interactable);
             Assert.Equal(shown ? before + 1 : before, Ads);
         }
+        // An ad restarts both counts, so the next clear shows none; with ads off nothing is shown or restarted.
+        StartStage("S1_1");
+        Drag(0, 4, 0, 4);
+        Wait(5);
+        Assert.Equal(2, Ads);
+        Prefs(("AdOff", 1));
+        DataBase.GetInstance.adTimeCount = 600;
+        StartStage("S1_1");
+        Drag(0, 4, 0, 4);
+        Wait(5);
+        Assert.Equal((2, 2), (Ads, DataBase.GetInstance.adClearCount));
         Assert.Empty(Host.Errors);
     }
 }
