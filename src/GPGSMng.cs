@@ -166,6 +166,9 @@ public class GPGSMng : Singleton<GPGSMng> {
 			}
 		}
 		PlayerPrefs.Save ();
+		if (Singleton<DataBase>.GetInstance.coinView != null) {
+			Singleton<DataBase>.GetInstance.coinView.NumChage (PlayerPrefs.GetInt ("Coin"));
+		}
 	}
 
 	void LoadEnd (bool success) {

@@ -264,6 +264,7 @@ public class TitleTests : GameTest
         SaveInCloudThenNewDevice();
         Assert.True(HeardStart("cloud load for Ann: "));
         Assert.Equal(40, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal("40", Text("CoinText"));
         Assert.Equal(1, PlayerPrefs.GetInt("1_Ch"));
         Assert.Equal(1, PlayerPrefs.GetInt("S1_1"));
         Assert.Equal("0120", PlayerPrefs.GetString("Save_S1_2"));
