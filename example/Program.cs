@@ -57,11 +57,11 @@ public static class Program
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    // Runs one command line and returns what it prints (the stand-ins' events go to Host.Output).
+    // Runs one command line, less a # comment, and returns what it prints (the stand-ins' events go to Host.Output).
     public static string Run(string line)
     {
-        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || w[0].StartsWith("#")) return "";
+        string[] w = line.Split('#')[0].Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) return "";
         try { return Run(w); }
         catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { return Help; }
     }
