@@ -139,7 +139,9 @@ public static partial class Scenes
         list.bigmapChapterNumImgSet = Sprites("bigmapChapterNumImgSet", 30);
         list.stageClearNumImgSet = Sprites("stageClearNumImgSet", 11);
 
-        GameObject view = Ui("StageScroll", panel.transform, 0, 0, 900, 480, false);
+        // The view takes the swipe between the two pages, wherever it starts.
+        GameObject view = Ui("StageScroll", panel.transform, 0, 0, 900, 480, true, true);
+        view.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         var scroll = view.AddComponent<ScrollRect>();
         GameObject pages = Ui("StagePages", view.transform, 0, 0, 0, 0, false);
         R(pages).anchorMin = Vector2.zero; R(pages).anchorMax = Vector2.one; R(pages).pivot = new Vector2(0, 0.5f);

@@ -94,6 +94,10 @@ public class MapTests : GameTest
         Wait(1.5f);
         Assert.True(Get<Toggle>("PageToggle1").isOn);
         Assert.True(Shown("NextPage"));
+        // A quick swipe left between the rows of buttons turns the page too.
+        Do("press 1400 510"); Do("move 1000 510"); Do("release");
+        Wait(1.5f);
+        Assert.True(Get<Toggle>("PageToggle2").isOn);
         Assert.Empty(Host.Errors);
     }
 
