@@ -34,9 +34,7 @@ public static partial class Scenes
         }
         R(content).pivot = mapBg.pivot = new Vector2(0, 0.5f);
         mapBg.anchorMin = mapBg.anchorMax = new Vector2(0, 0.5f);
-        R(mapView).sizeDelta = Vector2.zero;
         R(content).anchoredPosition = new Vector2(0, 640);
-        mapBg.anchoredPosition = Vector2.zero;
         var scroll = mapView.AddComponent<ScrollRect>();
         scroll.content = R(content);
         var parallax = mapBg.gameObject.AddComponent<ListBgPosSetting>();

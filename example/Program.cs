@@ -129,7 +129,7 @@ public static class Program
         Vector2 at = ScreenPos(go);
         if (at.x < 0 || at.y < 0 || at.x > Screen.width || at.y > Screen.height) return $"{name} is off the screen";
         if (Cover(go) is GameObject cover && cover != go) return $"{name} is covered by {cover.name}";
-        b.OnPointerClick(new PointerEventData(EventSystem.current) { position = ScreenPos(go) });
+        b.OnPointerClick(new PointerEventData(EventSystem.current) { position = at });
         return "";
     }
 
