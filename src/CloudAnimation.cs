@@ -38,6 +38,7 @@ public class CloudAnimation : MonoBehaviour
 		myObj.DOKill();
 		myObj.DOLocalMoveX(-fullDistance, aniSpeed).SetEase(Ease.Linear).SetRelative().OnComplete(() =>
 		{
+			myObj.anchoredPosition = new Vector2(aniStartXpos, myObj.anchoredPosition.y);
 			CloudLoopAni();
 		});
 	}

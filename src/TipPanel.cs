@@ -64,9 +64,15 @@ public class TipPanel : MonoBehaviour
     {
         StopMyCoroutine();
 
-        // DOTween.Clear drops every tween in the game, not just this panel's. Any tween elsewhere
-        // that is still running when this is called gets killed too.
-        DOTween.Clear();
+        // Kills the tutorial tweens on the panel's children only; the panel's own open or close
+        // scale tween and every tween elsewhere in the game keep running.
+        foreach (Component child in GetComponentsInChildren<Component>(true))
+        {
+            if (child != transform)
+            {
+                child.DOKill();
+            }
+        }
         
         autoFillCheckImg1.color = new Color(1, 1, 1, 0f);
         autoFillCheckImg2.color = new Color(1, 1, 1, 0f);

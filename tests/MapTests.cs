@@ -227,11 +227,12 @@ public class MapTests : GameTest
         Assert.False(Shown("ListIntro"));
         Assert.False(DataBase.GetInstance.listIntroOn);
 
+        // A tip tapped while the panel still grows: the panel ends at full size.
         Click("TipButton");
-        Wait(1);
-        Assert.True(Shown("TipPanel"));
+        Wait(0.1f);
         Click("CancelTipButton");
         Wait(1);
+        Assert.Equal(1, Find("TipPanel").transform.localScale.x);
         Assert.False(Shown("CancelTipButton"));
         Assert.True(Shown("AutoFillTipButton"));
         Click("AutoFillTipButton");
@@ -241,6 +242,9 @@ public class MapTests : GameTest
         Click("TipClose");
         Wait(1);
         Assert.False(Shown("TipPanel"));
+        // The clouds keep looping between their ends.
+        Wait(60);
+        Assert.InRange(Get<RectTransform>("TipCloud2").anchoredPosition.x, -900, 900);
         Assert.Empty(Host.Errors);
     }
 
