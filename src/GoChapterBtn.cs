@@ -36,9 +36,9 @@ public class GoChapterBtn : MonoBehaviour {
 	
 	void OnEnable () {
 		myObjImage = gameObject.GetComponent<Image>();
-		// A listener is added on every enable and never removed, so each disable/enable cycle adds
-		// one more OnClick call per tap.
-		gameObject.GetComponent<Button> ().onClick.AddListener(delegate() { OnClick(); });
+		// The listener from an earlier enable is removed first, so a tap calls OnClick once.
+		gameObject.GetComponent<Button> ().onClick.RemoveListener(OnClick);
+		gameObject.GetComponent<Button> ().onClick.AddListener(OnClick);
 		StartCoroutine(btnSetting());
 	}
 
@@ -65,9 +65,7 @@ public class GoChapterBtn : MonoBehaviour {
 			//해금 했을 때
 			if( PlayerPrefs.HasKey( chapterStr+"_Clr" ) ){
 				ClearSetting();
-				// stageClrNum is not reset on this path, so it adds to whatever value it held
-				// before this enable.
-				stageClrNum += NormalMapClearCheck();
+				stageClrNum = NormalMapClearCheck();
 				// Holds the normal-stage count alone, without the big map, for the result screen.
 				normalStageClrNum = stageClrNum;     //변경전의 수치를 정산에 사용하려고 저장
 				

@@ -41,6 +41,20 @@ public class MapTests : GameTest
         Assert.Equal("normalChapterNumImgSet[1]", SpriteOf("NormalChapterNum"));
         Assert.Equal("Big picture 2", Text("BigMapName"));
         Assert.Equal(2, PlayerPrefs.GetInt("CurChapter"));
+
+        // A cleared chapter's button hidden and shown again opens its panel once, with its 10 stages.
+        ClearAllOf(3);
+        Prefs(("3_Clr", 1));
+        Do("key escape");
+        Wait(1);
+        ToMap();
+        Find("Chapter3").SetActive(false);
+        Find("Chapter3").SetActive(true);
+        Wait(0.1f);
+        int clicks = Host.Events.Count(e => e == "effect eft_BtnClick");
+        OpenChapter(3);
+        Assert.Equal(clicks + 1, Host.Events.Count(e => e == "effect eft_BtnClick"));
+        Assert.Equal("stageClearNumImgSet[10]", SpriteOf("StageClearNum"));
         Assert.Empty(Host.Errors);
     }
 

@@ -20,6 +20,7 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
 
         public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         public void Invoke()
         {
