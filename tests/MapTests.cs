@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using Xunit;
 
 public class MapTests : GameTest
@@ -112,6 +113,15 @@ public class MapTests : GameTest
         Do("press 1400 510"); Do("move 1000 510"); Do("release");
         Wait(1.5f);
         Assert.True(Get<Toggle>("PageToggle2").isOn);
+
+        // Shown again while a big-map zone is chosen, the panel stays on the big map's page; a scene without a Next arrow runs too.
+        float bigX = Program.ScreenPos(Find("BigMap")).x;
+        DataBase.GetInstance.bigMapZoneNum = 2;
+        Find("StagePanel").SetActive(false);
+        Find("StagePanel").SetActive(true);
+        Get<ScrollViewOption>("StageScroll").NextButton = null;
+        Wait(0.5f);
+        Assert.Equal(bigX, Program.ScreenPos(Find("BigMap")).x, 1);
         Assert.Empty(Host.Errors);
     }
 

@@ -66,9 +66,9 @@ namespace UnityEngine.UI.Extensions
 			}
 			_currentScreen = StartingScreen - 1;
 			_scroll_rect = gameObject.GetComponent<ScrollRect>();
-			// The content is put at the left end on every enable. Only Start, which runs once,
-			// moves it to the starting page.
-			_scroll_rect.horizontalNormalizedPosition = 0;
+			// The content is put on the starting page on every enable. Before Start has laid the
+			// pages out there is one page, so the first enable puts it at the left end.
+			_scroll_rect.horizontalNormalizedPosition = _screens > 1 ? (float)(_currentScreen) / (float)(_screens - 1) : 0;
 			ChangeBulletsInfo(_currentScreen);
 		}
 
@@ -145,14 +145,14 @@ namespace UnityEngine.UI.Extensions
                 _fastSwipeCounter++;
             }
 
-			// Only one arrow is shown: Next on page 0, Prev on any other page. The activeSelf
-			// checks keep SetActive from running every frame.
-			if (_currentScreen == 0 && PrevButton.activeSelf)
+			// Only one arrow is shown: Next on page 0, Prev on any other page, when the scene
+			// gives both. The activeSelf checks keep SetActive from running every frame.
+			if (NextButton && PrevButton && _currentScreen == 0 && PrevButton.activeSelf)
 			{
 				NextButton.SetActive(true);
 				PrevButton.SetActive(false);
 			}
-			else if (_currentScreen != 0 && NextButton.activeSelf)
+			else if (NextButton && PrevButton && _currentScreen != 0 && NextButton.activeSelf)
 			{
 				NextButton.SetActive(false);
 				PrevButton.SetActive(true);
