@@ -498,10 +498,9 @@ public class LineSetting : MonoBehaviour
         xTextObjSet = new GameObject[width];
         yTextObjSet = new GameObject[height];
 
-        // Holds one label for each inner multiple of 5. A width under 5 gives a negative size and
-        // throws, so maps must be at least 5 by 5.
-        xTextLineObjSet = new GameObject[width/5 - 1];
-        yTextLineObjSet = new GameObject[height/5 - 1];
+        // Holds one label for each inner multiple of 5, e.g. 2 for a width of 12 or 15.
+        xTextLineObjSet = new GameObject[(width - 1)/5];
+        yTextLineObjSet = new GameObject[(height - 1)/5];
 
         float interX = mapSize / width;
         float interY = mapSize / height;
@@ -580,9 +579,9 @@ public class LineSetting : MonoBehaviour
                 yTextLineObjSet[index].transform.SetParent(yTextSet.transform);
                 yTextLineObjSet[index].transform.localPosition =
                     new Vector3(0.15f, -mapSize / 2 + interY * count, 2f);
-                // Row labels are numbered from the top. With a height of 15, count 5 uses
+                // Row labels are numbered from the top. With a height of 15 (or 12), count 5 uses
                 // numSpr[1] and count 10 uses numSpr[0].
-                yTextLineObjSet[index].GetComponent<SpriteRenderer>().sprite = numSpr[((height - count)/5) - 1];
+                yTextLineObjSet[index].GetComponent<SpriteRenderer>().sprite = numSpr[yTextLineObjSet.Length - 1 - index];
                 yTextLineObjSet[index].SetActive(false);
             }
 

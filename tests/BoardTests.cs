@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -345,13 +346,19 @@ public class BoardTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // A 15x15 board has labels at lines 5 and 10, the row labels counted from the top, shown only when zoomed.
+    [Fact] // A 15x15 board, and a 12x12 one of a player's own list, has labels at lines 5 and 10, the row labels counted from the top, shown only when zoomed.
     public void FifthLineLabelsShowWhenZoomed()
     {
-        StartStage("S16_1");
+        Picture("S2_1", 0);
+        string csv = Path.Combine(Host.ResourcesPath, "MapData.csv");
+        File.WriteAllText(csv, File.ReadAllText(csv).Replace("S2_1,Picture 2-1,그림 2-1,絵 2-1,0,15,10,10,", "S2_1,Picture 2-1,그림 2-1,絵 2-1,0,15,12,12,"));
+        foreach (string key in new[] { "S2_1", "S16_1" })
+        {
+            StartStage(key);
+            Assert.Equal(new[] { "numSpr[0]", "numSpr[1]" }, Board.lineSetting.xTextLineObjSet.Select(l => l.GetComponent<SpriteRenderer>().sprite.name));
+            Assert.Equal(new[] { "numSpr[1]", "numSpr[0]" }, Board.lineSetting.yTextLineObjSet.Select(l => l.GetComponent<SpriteRenderer>().sprite.name));
+        }
         LineSetting lines = Board.lineSetting;
-        Assert.Equal(new[] { "numSpr[0]", "numSpr[1]" }, lines.xTextLineObjSet.Select(l => l.GetComponent<SpriteRenderer>().sprite.name));
-        Assert.Equal(new[] { "numSpr[1]", "numSpr[0]" }, lines.yTextLineObjSet.Select(l => l.GetComponent<SpriteRenderer>().sprite.name));
         Assert.DoesNotContain(lines.xTextLineObjSet.Concat(lines.yTextLineObjSet), l => l.activeSelf);
         Do("scroll 5");
         Assert.All(lines.xTextLineObjSet.Concat(lines.yTextLineObjSet), l => Assert.True(l.activeSelf));
