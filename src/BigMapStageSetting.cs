@@ -174,16 +174,16 @@ public class BigMapStageSetting : MonoBehaviour
             {
                 int num = mapData.completeDivision[i];
                 bigMapBtnSet[num - 1].GetComponent<Image>().DOColor(new Color(0, 0, 0, 0), 3f);
+            }
 
-                for (int h = 0; h < heightLineSet.Length; h++)
-                {
-                    heightLineSet[h].GetComponent<Image>().DOColor(new Color(0, 0, 0, 0), 3f);
-                }
+            for (int h = 0; h < heightLineSet.Length; h++)
+            {
+                heightLineSet[h].GetComponent<Image>().DOColor(new Color(0, 0, 0, 0), 3f);
+            }
 
-                for (int w = 0; w < widthLineSet.Length; w++)
-                {
-                    widthLineSet[w].GetComponent<Image>().DOColor(new Color(0, 0, 0, 0), 3f);
-                }
+            for (int w = 0; w < widthLineSet.Length; w++)
+            {
+                widthLineSet[w].GetComponent<Image>().DOColor(new Color(0, 0, 0, 0), 3f);
             }
         }
     }
