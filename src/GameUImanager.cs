@@ -1101,13 +1101,13 @@ public class GameUImanager : MonoBehaviour {
 		if (!change) {
 			cameraPos.position = new Vector3(xPos, 0, 0);
 		} else {
-			// The 0.1 dead zone keeps the per-frame step from overshooting back and forth around
-			// the target. At 60 fps a step is about 0.17, so the final snap covers the remainder.
+			// A step stops at the target, so it cannot overshoot back and forth around it at any
+			// frame rate; within the 0.1 dead zone the final snap covers the remainder.
 			if (xPos - 0.1f >= cameraPos.position.x || xPos + 0.1f <= cameraPos.position.x) {
 				if(cameraPos.position.x < xPos){
-					cameraPos.position = new Vector3 (cameraPos.position.x + Time.deltaTime * 10.0f, 0, 0);
+					cameraPos.position = new Vector3 (Mathf.Min (cameraPos.position.x + Time.deltaTime * 10.0f, xPos), 0, 0);
 				} else if (cameraPos.position.x > xPos) {
-					cameraPos.position = new Vector3 (cameraPos.position.x - Time.deltaTime * 10.0f, 0, 0);
+					cameraPos.position = new Vector3 (Mathf.Max (cameraPos.position.x - Time.deltaTime * 10.0f, xPos), 0, 0);
 				}
 
 				yield return null;
