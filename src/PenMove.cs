@@ -76,8 +76,8 @@ public class PenMove : MonoBehaviour,IDragHandler,IEndDragHandler,IPointerDownHa
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (null == gameManager.dragList) { return; }
-        // Snaps the pen to the centre of the last dragged tile. This throws if dragList is empty.
+        if (null == gameManager.dragList || gameManager.dragList.Count == 0) { return; }
+        // Snaps the pen to the centre of the last dragged tile.
         Vector2 pos = gameManager.dragList[gameManager.dragList.Count-1].transform.position;
         Vector2 realPos = Camera.main.WorldToScreenPoint(pos);
         penObj.transform.position = realPos;
