@@ -53,7 +53,6 @@ public class InAppShop : MonoBehaviour {
 
 	public void RewardAdOn()
 	{
-		Singleton<SoundManager>.GetInstance.playEFT(Singleton<SoundManager>.GetInstance.eft_BtnClick);
 		ClosePanel();
 	}
 
