@@ -179,7 +179,7 @@ public class GameSuccessAnimationManager : MonoBehaviour {
             }
             else
             {
-                clueStr = "High Heal";
+                clueStr = "High Heel";
             }
         }
     }
