@@ -256,6 +256,7 @@ public class MapTests : GameTest
         Wait(0.1f);
         Click("CancelTipButton");
         Wait(1);
+        Assert.True(Shown("TipPanel"));
         Assert.Equal(1, Find("TipPanel").transform.localScale.x);
         Assert.False(Shown("CancelTipButton"));
         Assert.True(Shown("AutoFillTipButton"));
