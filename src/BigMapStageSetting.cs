@@ -42,7 +42,7 @@ public class BigMapStageSetting : MonoBehaviour
             mapName.text = mapData.name;
         }
 
-        float h_bgTxt = Mathf.FloorToInt(Singleton<DataBase>.GetInstance.bigMapAtlas.height);
+        float h_bgTxt = Singleton<DataBase>.GetInstance.bigMapAtlas.height;
         // The atlas data measures yPos from the top while texture rects start at the bottom, so
         // the rect is flipped: on a 1024-high atlas, yPos 100 and height 200 give a rect starting
         // at y 724.

@@ -105,7 +105,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		// The atlas rect is measured from the top, the texture's rows from the bottom.
-		int bottom = Mathf.FloorToInt (atlas.height) - top - height;
+		int bottom = atlas.height - top - height;
 		colorSet = new Color[width, height];
 		myNote = new TILEINFO[width, height];
 		for (int x = 0; x < width; x++) {

@@ -156,8 +156,8 @@ public class GameUImanager : MonoBehaviour {
 	/// group; 1024x768 gives 0.75, the last.
 	/// </summary>
 	void ViewSizeCheck(){
-		float w = (float)Screen.width;
-		float h = (float)Screen.height;
+		float w = Screen.width;
+		float h = Screen.height;
 
 		if (h / w < 0.615f) {
 			boardLeftPos = 1.15f;

@@ -63,7 +63,7 @@ public class StageBtn : MonoBehaviour
             // button still receives clicks.
             btnImg.color = new Color(0, 0, 0, 0);
             clrImg.enabled = true;
-            int _atlasHeight = Mathf.FloorToInt(DataBase.GetInstance.normalMapAtlas.height);
+            int _atlasHeight = DataBase.GetInstance.normalMapAtlas.height;
             // Flips y for Sprite.Create, whose rect starts at the bottom; e.g. atlas height 2048,
             // yPos 100 and height 200 give y 1748.
             Rect rect = new Rect(new Vector2(mapData.xPos, _atlasHeight - mapData.yPos - mapData.height), new Vector2(mapData.width, mapData.height));

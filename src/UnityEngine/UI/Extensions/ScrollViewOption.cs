@@ -68,7 +68,7 @@ namespace UnityEngine.UI.Extensions
 			_scroll_rect = gameObject.GetComponent<ScrollRect>();
 			// The content is put on the starting page on every enable. Before Start has laid the
 			// pages out there is one page, so the first enable puts it at the left end.
-			_scroll_rect.horizontalNormalizedPosition = _screens > 1 ? (float)(_currentScreen) / (float)(_screens - 1) : 0;
+			_scroll_rect.horizontalNormalizedPosition = _screens > 1 ? (float)_currentScreen / (_screens - 1) : 0;
 			ChangeBulletsInfo(_currentScreen);
 		}
 
@@ -104,7 +104,7 @@ namespace UnityEngine.UI.Extensions
 
             _currentScreen = StartingScreen - 1;
             // E.g. 3 pages and starting index 1 give 1 / 2 = 0.5.
-            _scroll_rect.horizontalNormalizedPosition = (float)(_currentScreen) / (float)(_screens - 1);
+            _scroll_rect.horizontalNormalizedPosition = (float)_currentScreen / (_screens - 1);
             ChangeBulletsInfo(_currentScreen);
 
             if (NextButton)
@@ -355,7 +355,7 @@ namespace UnityEngine.UI.Extensions
             DistributePages();
             // This returns the view to the current page after DistributePages left it at the last
             // one.
-            _scroll_rect.horizontalNormalizedPosition = (float)(_currentScreen) / (float)(_screens - 1);
+            _scroll_rect.horizontalNormalizedPosition = (float)_currentScreen / (_screens - 1);
         }
 
         public void RemoveChild(int index, out GameObject ChildRemoved)
@@ -387,7 +387,7 @@ namespace UnityEngine.UI.Extensions
             {
                 _currentScreen = _screens - 1;
             }
-            _scroll_rect.horizontalNormalizedPosition = (float)(_currentScreen) / (float)(_screens - 1);
+            _scroll_rect.horizontalNormalizedPosition = (float)_currentScreen / (_screens - 1);
         }
 
         private bool fastSwipe = false; //to determine if a fast swipe was performed
