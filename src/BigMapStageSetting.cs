@@ -42,11 +42,11 @@ public class BigMapStageSetting : MonoBehaviour
             mapName.text = mapData.name;
         }
 
-        float h_bgTxt = Singleton<DataBase>.GetInstance.bigMapAtlas.height;
+        float atlasHeight = Singleton<DataBase>.GetInstance.bigMapAtlas.height;
         // The atlas data measures yPos from the top while texture rects start at the bottom, so
         // the rect is flipped: on a 1024-high atlas, yPos 100 and height 200 give a rect starting
         // at y 724.
-        Rect bgRect = new Rect(new Vector2(mapData.xPos, h_bgTxt - mapData.yPos - mapData.height), new Vector2(mapData.width, mapData.height));
+        Rect bgRect = new Rect(new Vector2(mapData.xPos, atlasHeight - mapData.yPos - mapData.height), new Vector2(mapData.width, mapData.height));
         bigMapBgImg.sprite = Sprite.Create(Singleton<DataBase>.GetInstance.bigMapAtlas, bgRect, new Vector2(0.5f, 0.5f), 1);
 
         // Zone count is the map area over one square zone's area, e.g. 400x300 with size 100 gives

@@ -122,7 +122,7 @@ public class FirstTutorialPopup : MonoBehaviour {
 		}
 		// The touch loop is paused while the pages switch, so a drag still in progress cannot flip
 		// tiles on the new page.
-		StartCoroutine(CoroutineStart());
+		StartCoroutine(RestartTouchRoutine());
 		RemoveTileSet();
 		for(int i=0; i<tutorialObjSet.Length;i++){
 			tutorialObjSet[i].SetActive(false);
@@ -159,7 +159,7 @@ public class FirstTutorialPopup : MonoBehaviour {
 		this.gameObject.SetActive(false);
 	}
 
-	IEnumerator CoroutineStart(){
+	IEnumerator RestartTouchRoutine(){
 		if(touchRoutine!=null ){
 			StopCoroutine(touchRoutine);
 			touchRoutine=null;
@@ -181,7 +181,7 @@ public class FirstTutorialPopup : MonoBehaviour {
 			pointerObj.SetActive(false);
 		}
 
-		StartCoroutine(CoroutineStart());
+		StartCoroutine(RestartTouchRoutine());
 		yield return new WaitForSeconds(1);
 		RemoveTileSet();
 		for(int i=0; i<tutorialObjSet.Length;i++){

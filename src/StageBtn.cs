@@ -63,10 +63,10 @@ public class StageBtn : MonoBehaviour
             // button still receives clicks.
             btnImg.color = new Color(0, 0, 0, 0);
             clrImg.enabled = true;
-            int _atlasHeight = DataBase.GetInstance.normalMapAtlas.height;
+            int atlasHeight = DataBase.GetInstance.normalMapAtlas.height;
             // Flips y for Sprite.Create, whose rect starts at the bottom; e.g. atlas height 2048,
             // yPos 100 and height 200 give y 1748.
-            Rect rect = new Rect(new Vector2(mapData.xPos, _atlasHeight - mapData.yPos - mapData.height), new Vector2(mapData.width, mapData.height));
+            Rect rect = new Rect(new Vector2(mapData.xPos, atlasHeight - mapData.yPos - mapData.height), new Vector2(mapData.width, mapData.height));
             clrImg.sprite = Sprite.Create(DataBase.GetInstance.normalMapAtlas, rect, new Vector2(0.5f, 0.5f), 1);
         }
         else

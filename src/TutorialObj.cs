@@ -30,7 +30,7 @@ public class TutorialObj : MonoBehaviour {
     public Image moveText;              // 이동 글씨
 
     private Coroutine myRoutine;        // routine시작시 담을 코루틴
-    private Coroutine tutorialManager;  // 튜토리얼을 다시 확인하기 위한 코루틴
+    private Coroutine tutorialCheckRoutine;  // 튜토리얼을 다시 확인하기 위한 코루틴
     private int tutorialNum;            // 튜토리얼 인덱스 - 0: 확대 1: 이동
 
     private void OnEnable()
@@ -38,7 +38,7 @@ public class TutorialObj : MonoBehaviour {
         gameObject.transform.localScale = new Vector3(0f, 0f, 0f);
         gameObject.transform.DOScale(new Vector3(1f, 1f, 1f), 1f).SetEase(Ease.OutBack);
         myRoutine = StartCoroutine(ZoomTutorialStart());
-        tutorialManager = StartCoroutine(ChangeTutorial());
+        tutorialCheckRoutine = StartCoroutine(ChangeTutorial());
     }
 
     IEnumerator ChangeTutorial() {
@@ -80,8 +80,8 @@ public class TutorialObj : MonoBehaviour {
 
         if(gameObject.activeSelf) {
             // 오브젝트가 활성화되어있으면 다시 시작
-            tutorialManager = null;
-            tutorialManager = StartCoroutine(ChangeTutorial());
+            tutorialCheckRoutine = null;
+            tutorialCheckRoutine = StartCoroutine(ChangeTutorial());
         }
     }
 
