@@ -25,7 +25,7 @@ public class GoChapterBtn : MonoBehaviour {
 	
 	private int stageClrNum, normalStageClrNum;
 	
-	// анимация {
+	// animation {
 	public Sprite[] idleAniImgSet, actionAniImgset1, actionAniImgSet2, clearAniImgSet;     //대기모션 : 0번 액션모션 : 1~
 	private Sprite[] aniPlayImgSet;                  //모션 재생
 	public int idleAniPer = 5;
